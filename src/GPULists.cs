@@ -27,7 +27,7 @@ namespace Rallelix.COIN.Monitor
 
         public void Insert(int index, GPU gpu)
         {
-            List.Insert(0, gpu);
+            List.Insert(index, gpu);
         }
 
         public int Count

@@ -25,6 +25,7 @@ namespace Rallelix.COIN.Monitor {
         public string CPU { get; set; }
         public string RAM { get; set; }
         public string SSD { get; set; }
+        public string WanIPUrl { get; set; } = "http://vpn.ipservice.example/ip.php";
 
         public PC(string UserID, string Worker) {
             this.UserID = UserID;
@@ -98,7 +99,7 @@ namespace Rallelix.COIN.Monitor {
 
         public String GetWanIP() {
             HttpWebRequest httpWebRequest;
-            httpWebRequest = (HttpWebRequest)WebRequest.Create(String.Format("http://vpn.ipservice.example/ip.php"));
+            httpWebRequest = (HttpWebRequest)WebRequest.Create(WanIPUrl);
             // A null proxy makes the request go out directly, ignoring system proxy settings.
             httpWebRequest.Proxy = null;
             WebResponse response = httpWebRequest.GetResponse();
