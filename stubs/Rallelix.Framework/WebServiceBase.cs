@@ -40,10 +40,12 @@ namespace Rallelix.Framework.Library
         {
             foreach (string _File in Directory.GetFiles(_VirtualPath))
             {
+                string _Name = Path.GetFileName(_File);
+                DateTime _Time = File.GetLastWriteTime(_File);
                 bool _Current = false;
                 foreach (DataRow dr in _dtFiles.Rows)
                 {
-                    if ((string)dr["FileName"] == Path.GetFileName(_File) && (DateTime)dr["Version"] >= File.GetLastWriteTime(_File))
+                    if ((string)dr["FileName"] == _Name && (DateTime)dr["Version"] >= _Time)
                         _Current = true;
                 }
                 if (!_Current) return false;
