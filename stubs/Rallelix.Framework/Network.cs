@@ -17,9 +17,10 @@ namespace Rallelix.Framework.Device
             List<string> list = new List<string>();
             foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
             {
+                PhysicalAddress mac = nic.GetPhysicalAddress();
                 if (nic.OperationalStatus == OperationalStatus.Up && nic.NetworkInterfaceType != NetworkInterfaceType.Loopback
-                    && nic.GetPhysicalAddress().GetAddressBytes().Length > 0)
-                    list.Add(nic.GetPhysicalAddress().ToString());
+                    && mac.GetAddressBytes().Length > 0)
+                    list.Add(mac.ToString());
             }
             return list.ToArray();
         }
