@@ -102,14 +102,15 @@ namespace Rallelix.COIN.Monitor {
             httpWebRequest = (HttpWebRequest)WebRequest.Create(WanIPUrl);
             // A null proxy makes the request go out directly, ignoring system proxy settings.
             httpWebRequest.Proxy = null;
-            WebResponse response = httpWebRequest.GetResponse();
             // The body is decoded as EUC-KR and returned unparsed, so any surrounding whitespace
             // stays in WanIP.
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("euc-kr"));
-            string result = reader.ReadToEnd();
-            reader.Close();
-            response.Close();
-            return result;
+            using (WebResponse response = httpWebRequest.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("euc-kr"))) {
+                string result = reader.ReadToEnd();
+                reader.Close();
+                response.Close();
+                return result;
+            }
         }
     }
 }
