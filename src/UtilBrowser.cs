@@ -114,7 +114,7 @@ namespace Rallelix.COIN.Monitor
 
 				fl = new FileStream(strFilePath, FileMode.Open);
 				b = new byte[fl.Length];
-				fl.Read(b, 0, int.Parse(fl.Length.ToString()));
+				fl.Read(b, 0, b.Length);
 				fl.Close();
 
 				if (_Live) File.Delete(strFilePath);
@@ -156,7 +156,7 @@ namespace Rallelix.COIN.Monitor
 			if (bytes.Length > 0)
 			{
 				FileStream fl = new FileStream(_BasePath + _FilePath, FileMode.Create); 
-				fl.Write(bytes, 0, int.Parse(bytes.Length.ToString()));
+				fl.Write(bytes, 0, bytes.Length);
 				fl.Close();
 				fl.Dispose();
 				
@@ -184,13 +184,7 @@ namespace Rallelix.COIN.Monitor
 				dr["Version"]	= File.GetLastWriteTime(_FileName);
 			}
 
-			bool b = GWBase.UpdateCheck(GWBase._VitualPath, dt);
-			if (b)
-				return true;
-			else
-			{
-				return false;
-			}
+			return GWBase.UpdateCheck(GWBase._VitualPath, dt);
 		}
 	}
 }
