@@ -98,8 +98,7 @@ namespace Rallelix.COIN.Monitor {
         }
 
         public String GetWanIP() {
-            HttpWebRequest httpWebRequest;
-            httpWebRequest = (HttpWebRequest)WebRequest.Create(WanIPUrl);
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(WanIPUrl);
             // A null proxy makes the request go out directly, ignoring system proxy settings.
             httpWebRequest.Proxy = null;
             // The body is decoded as EUC-KR and returned unparsed, so any surrounding whitespace
