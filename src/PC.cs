@@ -105,10 +105,7 @@ namespace Rallelix.COIN.Monitor {
             // stays in WanIP.
             using (WebResponse response = httpWebRequest.GetResponse())
             using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("euc-kr"))) {
-                string result = reader.ReadToEnd();
-                reader.Close();
-                response.Close();
-                return result;
+                return reader.ReadToEnd();
             }
         }
     }
